@@ -32,7 +32,6 @@ namespace SQLMonitor
 
             this.grdMonitor.AutoGenerateColumns = false;
             this.grdExecucoes.AutoGenerateColumns = false;
-            new GradeExtensao(this.grdMonitor);
 
             string conexaoTexto = Properties.Settings.Default.Conexao;
 
