@@ -151,7 +151,7 @@ namespace Testes
         [Fact]
         public void ConexaoRecusadaEBancoDesconhecido()
         {
-            var fechada = new Monitor() { ConexaoTexto = "Data source=127.0.0.1,1" };
+            var fechada = new Monitor() { ConexaoTexto = "Data source=127.0.0.1,1;connect timeout=2" };
             Assert.ThrowsAny<Exception>(() => fechada.Bancos());
 
             var banco = new Monitor() { ConexaoTexto = Servidores.ConexaoTexto + ";initial catalog=inexistente" };

@@ -146,9 +146,12 @@ namespace SqlServer
                         else break;
                     }
                 }
+                catch (IOException)
+                {
+                }
                 catch (Exception ex)
                 {
-                    // A broken or unreadable connection ends only this session.
+                    // An unreadable message ends only this session.
                     Console.Error.WriteLine(ex);
                 }
                 finally
