@@ -353,13 +353,14 @@ namespace SqlServer
         }
 
         /// <summary>
-        /// The plan cache entry of the request's running statement, made when it first runs.
+        /// The plan cache entry of the request's running statement in its database, made when it
+        /// first runs there.
         /// </summary>
         private Plano planoObter(Requisicao Requisicao, string Sql, List<KeyValuePair<string, object>> Parametros)
         {
             lock (_trava)
             {
-                var plano = _planos.FirstOrDefault(ite => ite.PlanHandle == Requisicao.PlanHandle && ite.Inicial == Requisicao.Inicial);
+                var plano = _planos.FirstOrDefault(ite => ite.PlanHandle == Requisicao.PlanHandle && ite.Inicial == Requisicao.Inicial && ite.Banco == Requisicao.Sessao.Banco);
                 if (plano == null)
                 {
                     plano = new Plano()
