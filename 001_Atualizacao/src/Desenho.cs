@@ -113,6 +113,8 @@ namespace Atualizacao
             }
         }
 
+        private static Bitmap _capturaUltima;
+
         public static bool TelaCapturar(ref System.Drawing.Image Imagem, bool MouseCursor = true, bool CompararUltima = false)
         {
             bool SemMudanca = false;
@@ -120,6 +122,12 @@ namespace Atualizacao
             // Only the primary screen is captured, starting at its origin, so other monitors are
             // left out.
             Imagem = TelaCapturar(0, 0, Screen.PrimaryScreen.Bounds.Width, Screen.PrimaryScreen.Bounds.Height, MouseCursor);
+
+            // The new capture is compared with the one this method made before, and is kept to be
+            // compared next time.
+            if (CompararUltima && _capturaUltima != null)
+                SemMudanca = ImagensIguais(_capturaUltima, (Bitmap)Imagem);
+            _capturaUltima = (Bitmap)Imagem;
 
             return SemMudanca;
         }
