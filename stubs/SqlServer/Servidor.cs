@@ -266,19 +266,19 @@ namespace SqlServer
                 sql = leitor.Texto((Dados.Length - leitor.Posicao) / 2);
             else
             {
-                int nome = leitor.UShort();
-                if (nome == 0xFFFF) nome = leitor.UShort() == 10 ? 0 : -1;
-                else nome = leitor.Texto(nome).ToLower() == "sp_executesql" ? 0 : -1;
+                // The procedure comes by name, or as 0xFFFF and its id (10 is sp_executesql).
+                int tamanho = leitor.UShort();
+                bool executesql = tamanho == 0xFFFF ? leitor.UShort() == 10 : leitor.Texto(tamanho).ToLower() == "sp_executesql";
                 leitor.UShort();
                 while (leitor.Posicao < Dados.Length)
                     parametros.Add(leitor.Parametro());
 
-                var r0 = new Escritor();
-                if (nome != 0 || parametros.Count == 0)
+                if (!executesql || parametros.Count == 0)
                 {
-                    erro(r0, 2812, "The SqlServer stand-in runs only sp_executesql.");
-                    r0.Bytes(done(0x0002, 0, 0));
-                    return r0.ToArray();
+                    var recusa = new Escritor();
+                    erro(recusa, 2812, "The SqlServer stand-in runs only sp_executesql.");
+                    recusa.Bytes(done(0x0002, 0, 0));
+                    return recusa.ToArray();
                 }
                 sql = (string)parametros[0].Value;
                 definicoes = parametros.Count > 1 ? (string)parametros[1].Value ?? "" : "";
@@ -303,16 +303,19 @@ namespace SqlServer
             var r = new Escritor();
             try
             {
-                var esperas = Regex.Matches(sql, @"waitfor\s+delay\s+('[^']*'|@\w+)", RegexOptions.IgnoreCase);
-                string resto = Regex.Replace(Regex.Replace(sql, @"waitfor\s+delay\s+('[^']*'|@\w+)", "", RegexOptions.IgnoreCase), @"[\s;]", "");
+                // A batch of WAITFOR DELAY statements only, separated by blanks or semicolons.
+                var espera = new Regex(@"waitfor\s+delay\s+('[^']*'|@\w+)", RegexOptions.IgnoreCase);
+                var esperas = espera.Matches(sql);
+                string resto = Regex.Replace(espera.Replace(sql, ""), @"[\s;]", "");
 
                 if (esperas.Count > 0 && resto == "")
                 {
                     for (int i = 0; i < esperas.Count; i++)
                     {
                         var cronometro = Stopwatch.StartNew();
-                        string espera = esperas[i].Groups[1].Value;
-                        object valor = espera.StartsWith("@") ? (valores.TryGetValue(espera.Substring(1).ToLower(), out valor) ? valor : null) : espera.Trim('\'');
+                        string demora = esperas[i].Groups[1].Value;
+                        object valor = demora.Trim('\'');
+                        if (demora.StartsWith("@")) valores.TryGetValue(demora.Substring(1).ToLower(), out valor);
                         TimeSpan tempo = valor is DateTime ? ((DateTime)valor).TimeOfDay : TimeSpan.Parse(Convert.ToString(valor), CultureInfo.InvariantCulture);
 
                         lock (_trava)
@@ -324,7 +327,7 @@ namespace SqlServer
                         }
                         var plano = planoObter(requisicao, sql, parametros);
                         Thread.Sleep(tempo);
-                        planoContar(plano, 0, cronometro.ElapsedTicks / (Stopwatch.Frequency / 1000000), 0);
+                        planoContar(plano, 0, (long)(cronometro.Elapsed.TotalMilliseconds * 1000), 0);
                     }
                     r.Bytes(done(0, 0, 0));
                 }
@@ -335,7 +338,7 @@ namespace SqlServer
                     Resultado resultado;
                     lock (_trava) resultado = consultar(sql, valores);
                     escrever(r, resultado);
-                    long decorrido = cronometro.ElapsedTicks / (Stopwatch.Frequency / 1000000);
+                    long decorrido = (long)(cronometro.Elapsed.TotalMilliseconds * 1000);
                     planoContar(plano, decorrido, decorrido, resultado.Linhas.Count);
                 }
             }
