@@ -61,8 +61,6 @@ namespace SqlServer
             }) { IsBackground = true }.Start();
         }
 
-        public void Parar() => _ouvinte.Stop();
-
         //***********************************************************************
         //ESTADO:
         //***********************************************************************
@@ -101,14 +99,16 @@ namespace SqlServer
 
         private class Resultado
         {
-            public List<Coluna> Colunas = new List<Coluna>();
+            public List<Coluna> Colunas;
             public List<object[]> Linhas = new List<object[]>();
-        }
 
-        private class ErroSql : Exception
-        {
-            public int Numero;
-            public ErroSql(int Numero, string Mensagem) : base(Mensagem) { this.Numero = Numero; }
+            /// <summary>
+            /// The columns as "name type,name type,...", in the order of the SQL.
+            /// </summary>
+            public Resultado(string Definicao)
+            {
+                Colunas = Definicao.Split(',').Select(ite => new Coluna(ite.Split(' ')[0], ite.Split(' ')[1])).ToList();
+            }
         }
 
         private static string hash(string Texto)
@@ -345,7 +345,7 @@ namespace SqlServer
             catch (Exception ex)
             {
                 r = new Escritor();
-                erro(r, ex is ErroSql ? ((ErroSql)ex).Numero : 50000, ex.Message);
+                erro(r, 50000, ex.Message);
                 r.Bytes(done(0x0002, 0, 0));
             }
             finally
@@ -421,8 +421,7 @@ namespace SqlServer
             if (sql.Contains("sys.dm_exec_sql_text"))
             {
                 int tamanho = int.Parse(Regex.Match(sql, @"left\s*\(\s*text\s*,\s*(\d+)\s*\)").Groups[1].Value);
-                var resultado = new Resultado();
-                resultado.Colunas.Add(new Coluna("", "nvarchar(max)"));
+                var resultado = new Resultado(" nvarchar(max)");
                 var plano = _planos.FirstOrDefault(ite => string.Equals(ite.SqlHandle, (string)valor("sql_handle"), StringComparison.OrdinalIgnoreCase));
                 if (plano != null)
                     resultado.Linhas.Add(new object[] { plano.Texto.Length > tamanho ? plano.Texto.Substring(0, tamanho) + "..." : plano.Texto });
@@ -430,8 +429,7 @@ namespace SqlServer
             }
             if (sql.Contains("sys.dm_exec_query_plan"))
             {
-                var resultado = new Resultado();
-                resultado.Colunas.Add(new Coluna("query_plan", "xml"));
+                var resultado = new Resultado("query_plan xml");
                 var plano = _planos.FirstOrDefault(ite => string.Equals(ite.PlanHandle, (string)valor("plan_handle"), StringComparison.OrdinalIgnoreCase));
                 if (plano != null)
                     resultado.Linhas.Add(new object[] { planoXml(plano) });
@@ -439,8 +437,7 @@ namespace SqlServer
             }
             if (sql.Contains("sys.databases"))
             {
-                var resultado = new Resultado();
-                resultado.Colunas.Add(new Coluna("name", "nvarchar(128)"));
+                var resultado = new Resultado("name nvarchar(128)");
                 resultado.Linhas.Add(new object[] { null });
                 resultado.Linhas.AddRange(_bancos.OrderBy(ite => ite, StringComparer.OrdinalIgnoreCase).Select(ite => new object[] { ite }));
                 return resultado;
@@ -458,14 +455,13 @@ namespace SqlServer
                 };
                 var escolhido = campos.ContainsKey(campo) ? campos[campo] : Tuple.Create("int", new Func<Sessao, object>(s => 1));
 
-                var resultado = new Resultado();
-                resultado.Colunas.Add(new Coluna("host", escolhido.Item1));
+                var resultado = new Resultado("host " + escolhido.Item1);
                 resultado.Linhas.Add(new object[] { null });
                 resultado.Linhas.AddRange(_sessoes.Select(escolhido.Item2).Distinct().OrderBy(ite => ite is string ? ((string)ite).ToLower() : ite).Select(ite => new object[] { ite }));
                 return resultado;
             }
 
-            throw new ErroSql(50000, "The SqlServer stand-in does not run this statement: it answers SQLMonitor's queries and runs WAITFOR DELAY only.");
+            throw new NotSupportedException("The SqlServer stand-in does not run this statement: it answers SQLMonitor's queries and runs WAITFOR DELAY only.");
         }
 
         /// <summary>
@@ -481,15 +477,13 @@ namespace SqlServer
 
         private Resultado requisicoes(Func<string, object> Valor)
         {
-            var resultado = new Resultado();
-            foreach (var coluna in ("session_id smallint,request_id int,start_time datetime,command nvarchar(32),sql_text varchar(max),plan_parameters varchar(max)," +
+            var resultado = new Resultado("session_id smallint,request_id int,start_time datetime,command nvarchar(32),sql_text varchar(max),plan_parameters varchar(max)," +
                                     "total_elapsed_time int,client_elapsed_time int,row_count bigint,refreshed int,status nvarchar(30),database_name nvarchar(128)," +
                                     "connect_time datetime,client_net_address varchar(48),login_time datetime,host_name nvarchar(128),program_name nvarchar(128)," +
                                     "host_process_id int,login_name nvarchar(128),transaction_id bigint,blocking_session_id smallint,open_transaction_count int," +
                                     "open_resultset_count int,percent_complete real,estimated_completion_time bigint,transaction_isolation_level varchar(14)," +
                                     "sql_handle varchar(max),text_received bit,plan_handle varchar(max),parameter_received bit,statement_start_offset int," +
-                                    "statement_end_offset int,statement_start_end_offset_history varchar(max),client_start_time datetime,client_refreshed_time datetime").Split(','))
-                resultado.Colunas.Add(new Coluna(coluna.Split(' ')[0], coluna.Split(' ')[1]));
+                                    "statement_end_offset int,statement_start_end_offset_history varchar(max),client_start_time datetime,client_refreshed_time datetime");
 
             foreach (var r in _requisicoes)
             {
@@ -517,14 +511,13 @@ namespace SqlServer
 
         private Resultado estatisticas(Func<string, object> Valor)
         {
-            var resultado = new Resultado();
-            foreach (var coluna in ("plan_generation_num,creation_time,last_execution_time,execution_count,total_worker_time,last_worker_time,min_worker_time," +
-                                    "max_worker_time,total_elapsed_time,last_elapsed_time,min_elapsed_time,max_elapsed_time,total_rows,last_rows,min_rows,max_rows").Split(','))
-                resultado.Colunas.Add(new Coluna(coluna, coluna.EndsWith("_time") && !coluna.Contains("worker") && !coluna.Contains("elapsed") ? "datetime" : "bigint"));
-            foreach (var coluna in ("sql_text varchar(max),plan_parameters varchar(max),refreshed int,database_name nvarchar(128),sql_handle varchar(max),text_received bit," +
-                                    "plan_handle varchar(max),parameter_received bit,statement_start_offset int,statement_end_offset int," +
-                                    "statement_start_end_offset_history varchar(max),client_start_time datetime,client_refreshed_time datetime,client_elapsed_time int").Split(','))
-                resultado.Colunas.Add(new Coluna(coluna.Split(' ')[0], coluna.Split(' ')[1]));
+            var resultado = new Resultado("plan_generation_num bigint,creation_time datetime,last_execution_time datetime,execution_count bigint," +
+                                          "total_worker_time bigint,last_worker_time bigint,min_worker_time bigint,max_worker_time bigint," +
+                                          "total_elapsed_time bigint,last_elapsed_time bigint,min_elapsed_time bigint,max_elapsed_time bigint," +
+                                          "total_rows bigint,last_rows bigint,min_rows bigint,max_rows bigint," +
+                                          "sql_text varchar(max),plan_parameters varchar(max),refreshed int,database_name nvarchar(128),sql_handle varchar(max),text_received bit," +
+                                          "plan_handle varchar(max),parameter_received bit,statement_start_offset int,statement_end_offset int," +
+                                          "statement_start_end_offset_history varchar(max),client_start_time datetime,client_refreshed_time datetime,client_elapsed_time int");
 
             foreach (var p in _planos.Where(ite => ite.Execucoes > 0 && como(ite.Banco, Valor("banco"))))
             {
