@@ -37,10 +37,13 @@ namespace Atualizacao
         {
             Origem = Origem ?? ConfigurationManager.AppSettings["AtualizacaoOrigem"];
 
-            if (string.IsNullOrEmpty(Origem) || !File.Exists(Path.Combine(Origem, Pacote)))
+            if (string.IsNullOrEmpty(Origem))
                 return false;
 
             var pacoteOrigem = new FileInfo(Path.Combine(Origem, Pacote));
+            if (!pacoteOrigem.Exists)
+                return false;
+
             string pasta = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), Sistema);
             var pacoteLocal = new FileInfo(Path.Combine(pasta, Pacote));
             string programa = Path.Combine(pasta, Path.GetFileName(Application.ExecutablePath));
