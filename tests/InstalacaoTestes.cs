@@ -22,7 +22,7 @@ namespace Testes
         private string pasta => Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), _sistema);
         private string atalho => Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.DesktopDirectory), _sistema + ".url");
 
-        private void pacoteCriar(string Conteudo, DateTime Data)
+        private void pacoteCriar(string Conteudo, DateTime? Data)
         {
             string pacote = Path.Combine(_origem, "pacote.zip");
             File.Delete(pacote);
@@ -32,7 +32,7 @@ namespace Testes
                     using (var escrita = new StreamWriter(zip.CreateEntry(nome).Open()))
                         escrita.Write(Conteudo);
             }
-            File.SetLastWriteTimeUtc(pacote, Data);
+            if (Data.HasValue) File.SetLastWriteTimeUtc(pacote, Data.Value);
         }
 
         private bool instalar() => Instalacao.Instalar(_sistema, new[] { "*.d?l" }, "pacote.zip", _atalhos, _origem, false, 1);
@@ -40,7 +40,8 @@ namespace Testes
         [Fact]
         public void InstalaAtualizaEIgnoraArquivos()
         {
-            pacoteCriar("v1", new DateTime(2020, 1, 1));
+            // The first package keeps the write time the file system gave it.
+            pacoteCriar("v1", null);
             Assert.False(instalar());
             Assert.Equal("v1", File.ReadAllText(Path.Combine(pasta, "programa.exe")));
             Assert.Equal("v1", File.ReadAllText(Path.Combine(pasta, "biblioteca.dll")));

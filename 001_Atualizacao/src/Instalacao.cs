@@ -50,8 +50,9 @@ namespace Atualizacao
             bool instalou = false;
 
             // The local copy of the package tells what is installed: the same length and write
-            // time as the origin's means nothing changed.
-            if (!pacoteLocal.Exists || pacoteLocal.Length != pacoteOrigem.Length || pacoteLocal.LastWriteTimeUtc != pacoteOrigem.LastWriteTimeUtc)
+            // time as the origin's means nothing changed. Times less than two seconds apart are the
+            // same time, as file systems keep the copied time with less precision.
+            if (!pacoteLocal.Exists || pacoteLocal.Length != pacoteOrigem.Length || Math.Abs((pacoteLocal.LastWriteTimeUtc - pacoteOrigem.LastWriteTimeUtc).TotalSeconds) >= 2)
             {
                 Directory.CreateDirectory(pasta);
 
