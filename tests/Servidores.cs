@@ -3,7 +3,6 @@ using System;
 using System.Data;
 using System.Diagnostics;
 using System.Linq;
-using System.Threading;
 using Xunit;
 
 namespace Testes
@@ -56,12 +55,9 @@ namespace Testes
         /// </summary>
         public static DataRow Esperar(Func<DataTable> Ler, Func<DataRow, bool> Condicao)
         {
-            for (var limite = DateTime.Now.AddSeconds(5); DateTime.Now < limite; Thread.Sleep(50))
-            {
-                var linha = Ler().Rows.Cast<DataRow>().FirstOrDefault(Condicao);
-                if (linha != null) return linha;
-            }
-            throw new TimeoutException("no row appeared");
+            DataRow linha = null;
+            Janela.Esperar(() => (linha = Ler().Rows.Cast<DataRow>().FirstOrDefault(Condicao)) != null, 5);
+            return linha;
         }
     }
 }
