@@ -166,6 +166,10 @@ namespace Testes
                 Janela.Responder(() => Janela.Tecla(grade, Keys.Control | Keys.G), Janela.Digitar("2, 3"));
                 Assert.Equal(1, grade.CurrentCell.RowIndex);
                 Assert.Equal(2, grade.CurrentCell.ColumnIndex);
+                // The suggested column counts visible columns, so accepting it keeps a cell past hidden ones.
+                grade.CurrentCell = grade.Rows[1].Cells[grade.Columns.Count - 1];
+                Janela.Responder(() => Janela.Tecla(grade, Keys.Control | Keys.G), Janela.Ok);
+                Assert.Equal(grade.Columns.Count - 1, grade.CurrentCell.ColumnIndex);
 
                 string arquivo = Path.GetTempFileName() + ".csv";
                 Janela.Responder(grade.ContextMenuStrip.Items[3].PerformClick, dialogo =>

@@ -201,9 +201,10 @@ namespace Atualizacao
                 Util.MensagemExibir("Não há célula atual para ir!", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
             else
             {
-                // The default shows the current position 1-based. For example, row index 4 and
-                // column index 0 show as "5, 1".
-                var comando = Interaction.InputBox("Informe a linha ou a linha e a coluna separadas por vírgula:", Util.TituloVersaoObter(), (_Grade.CurrentCell.RowIndex + 1) + ", " + (_Grade.CurrentCell.ColumnIndex + 1));
+                // The default shows the current position 1-based, the column counted among the
+                // visible ones as the answer is read. For example, row index 4 and the first
+                // visible column show as "5, 1".
+                var comando = Interaction.InputBox("Informe a linha ou a linha e a coluna separadas por vírgula:", Util.TituloVersaoObter(), (_Grade.CurrentCell.RowIndex + 1) + ", " + (_Grade.Columns.OfType<DataGridViewColumn>().Count(ite => ite.Visible && ite.Index < _Grade.CurrentCell.ColumnIndex) + 1));
                 if (string.IsNullOrWhiteSpace(comando)) return;
 
                 //INICIALIZA VARIÁVEIS
