@@ -28,6 +28,11 @@ namespace Testes
 
                 abas.TabPages.Add(new TabPage("Três"));
                 Assert.Equal(new[] { "Um", "Dois", "Três" }, botoes().OrderBy(ite => ite.Left).Select(ite => ite.Text));
+
+                // The header is rebuilt a moment after a page is removed, and the removed page's button goes too.
+                abas.TabPages.RemoveAt(0);
+                Janela.Esperar(() => botoes().Length == 2);
+                Assert.Equal(new[] { "Dois", "Três" }, botoes().OrderBy(ite => ite.Left).Select(ite => ite.Text));
             }
         }
 

@@ -286,18 +286,25 @@ namespace Atualizacao
                         else botaoAba.BackColor = Estilo.CaixaFundoCor;
                     }
                 });
-                // Rebuilds the header. It removes this tab's filler panel and page buttons, then
-                // lays out one button per page, a filler panel and, when the pages overflow, the
-                // scroll buttons.
+                // Rebuilds the header. It disposes this tab's filler panel and page buttons, those
+                // of pages already removed from the tab included, then lays out one button per
+                // page, a filler panel and, when the pages overflow, the scroll buttons.
                 var tabCabecalhoCriar = new Action(() =>
                 {
                     var pnlExistente = container.Controls.OfType<Panel>().FirstOrDefault(ite => ite.Tag == tab);
-                    if (pnlExistente != null) container.Controls.Remove(pnlExistente);
-
-                    while (container.Controls.OfType<Button>().FirstOrDefault(ite => ite.Tag is TabPage && (ite.Tag as TabPage).Parent == tab) != null)
+                    if (pnlExistente != null)
                     {
-                        var bt = container.Controls.OfType<Button>().First();
+                        container.Controls.Remove(pnlExistente);
+                        controlesLista.Remove(pnlExistente);
+                        pnlExistente.Dispose();
+                    }
+
+                    while (container.Controls.OfType<Button>().FirstOrDefault(ite => ite.Tag is TabPage) != null)
+                    {
+                        var bt = container.Controls.OfType<Button>().First(ite => ite.Tag is TabPage);
                         container.Controls.Remove(bt);
+                        controlesLista.Remove(bt);
+                        bt.Dispose();
                     }
 
                     var x = tab.Location.X;
