@@ -286,6 +286,7 @@ namespace Atualizacao
                         else botaoAba.BackColor = Estilo.CaixaFundoCor;
                     }
                 });
+                EventHandler redimensionarAnterior = null;
                 // Rebuilds the header. It disposes this tab's filler panel and page buttons, those
                 // of pages already removed from the tab included, then lays out one button per
                 // page, a filler panel and, when the pages overflow, the scroll buttons.
@@ -410,8 +411,11 @@ namespace Atualizacao
                     {
                         botoesAnteriorPosteriorCriar();
                     });
-                    container.Resize -= redimensionarEvento;
+                    // The handler of the previous rebuild is the one taken off, so only the newest
+                    // header's handler stays.
+                    container.Resize -= redimensionarAnterior;
                     container.Resize += redimensionarEvento;
+                    redimensionarAnterior = redimensionarEvento;
 
                     abaSelecionadaDestacar();
                 });
