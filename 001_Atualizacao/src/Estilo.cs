@@ -104,9 +104,11 @@ namespace Atualizacao
         /// </summary>
         private static void bordaDesenhar(Graphics Grafico, Control Caixa, Color Cor, int Variacao = 1)
         {
-            var porta = new Pen(Cor);
-            var area = new Rectangle(Caixa.Location.X - Variacao, Caixa.Location.Y - Variacao, Caixa.Width + Variacao, Caixa.Height + Variacao);
-            Grafico.DrawRectangle(porta, area);
+            using (var porta = new Pen(Cor))
+            {
+                var area = new Rectangle(Caixa.Location.X - Variacao, Caixa.Location.Y - Variacao, Caixa.Width + Variacao, Caixa.Height + Variacao);
+                Grafico.DrawRectangle(porta, area);
+            }
         }
 
         /// <summary>
@@ -538,7 +540,7 @@ namespace Atualizacao
                         formato.LineAlignment = StringAlignment.Center;
                         // DrawString does not handle mnemonics, so ampersands are stripped. A
                         // doubled && meant as a literal & is removed as well.
-                        e.Graphics.DrawString(botao.Text.Replace("&", ""), botao.Font, desenhista, e.ClipRectangle, formato);
+                        e.Graphics.DrawString(botao.Text.Replace("&", ""), botao.Font, desenhista, botao.ClientRectangle, formato);
                         desenhista.Dispose();
                         formato.Dispose();
                     }
