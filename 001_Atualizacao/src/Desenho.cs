@@ -63,12 +63,21 @@ namespace Atualizacao
         {
             // 24bpp has no alpha channel, so the capture is always opaque.
             var bitmap = new Bitmap(width, height, PixelFormat.Format24bppRgb);
-            using (var graphics = Graphics.FromImage(bitmap))
+            try
             {
-                graphics.CopyFromScreen(x, y, 0, 0, bitmap.Size, CopyPixelOperation.SourceCopy);
-                if (cursor) TelaCapturaraMouseCursorAdic(graphics);
-                // The Graphics is disposed on return, while the bitmap belongs to the caller.
-                return bitmap;
+                using (var graphics = Graphics.FromImage(bitmap))
+                {
+                    graphics.CopyFromScreen(x, y, 0, 0, bitmap.Size, CopyPixelOperation.SourceCopy);
+                    if (cursor) TelaCapturaraMouseCursorAdic(graphics);
+                    // The Graphics is disposed on return, while the bitmap belongs to the caller.
+                    return bitmap;
+                }
+            }
+            catch
+            {
+                // A failed capture releases its bitmap before the error goes on.
+                bitmap.Dispose();
+                throw;
             }
         }
 
@@ -96,10 +105,9 @@ namespace Atualizacao
                         // happen in between.
                         User32.DrawIcon(g.GetHdc(), x, y, pci.hCursor);
                         g.ReleaseHdc();
+                        // pci.hCursor is the shared system cursor, not owned here, so only the
+                        // copy and its bitmaps are released.
                         bool ret = false;
-                        if (pci.hCursor != IntPtr.Zero)
-                            ret = User32.DeleteObject(pci.hCursor);
-
                         if (hicon != IntPtr.Zero)
                             ret = User32.DestroyIcon(hicon);
 
