@@ -242,7 +242,6 @@ namespace SQLMonitor
                     // The loop stops there instead of walking the whole table.
                     for (int i = this._TabelaAnt.Rows.Count - 1; i >= 0; i--)
                     {
-                        atualizacaoValidaTotal++;
                         DataRow monitorTabelaAntLinha = this._TabelaAnt.Rows[i];
 
                         var startTimeAnt = this.valorObter<DateTime?>(monitorTabelaAntLinha["start_time"]);
@@ -263,6 +262,7 @@ namespace SQLMonitor
                             monitorTabelaLinha["plan_handle"].Equals(monitorTabelaAntLinha["plan_handle"]))
                         {
                             atualizado = true;
+                            atualizacaoValidaTotal++;
 
                             // ItemArray returns a fresh array holding the new server values. The
                             // client-side columns below are then copied over from the earlier row,
@@ -455,7 +455,7 @@ namespace SQLMonitor
             if (ocorrenciaValidaTotal > 0)
                 this.lblOcorrenciasUlt.Tag = ocorrenciaValidaTotal;
 
-            if (atualizacaoValidaTotal > 0)
+            if (ocorrenciaValidaTotal > 0)
                 this.lblAtualizacoesUlt.Tag = atualizacaoValidaTotal;
 
             this.statusAtualizar();
