@@ -484,13 +484,19 @@ namespace SQLMonitor
             SqlDataAdapter AD = new SqlDataAdapter(Comando);
 
             DataTable Tab = new DataTable();
-            AD.Fill(Tab);
-
-            if (ConexaoNova)
+            try
             {
-                Conexao.Close();
-                Conexao.Dispose();
-                Conexao = null;
+                AD.Fill(Tab);
+            }
+            finally
+            {
+                // The throwaway connection is closed even when the query fails.
+                if (ConexaoNova)
+                {
+                    Conexao.Close();
+                    Conexao.Dispose();
+                    Conexao = null;
+                }
             }
 
             return Tab;
