@@ -201,10 +201,13 @@ namespace Atualizacao
                 Util.MensagemExibir("Não há célula atual para ir!", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
             else
             {
-                // The default shows the current position 1-based, the column counted among the
-                // visible ones as the answer is read. For example, row index 4 and the first
+                //RECUPERA COLUNAS VISÍVEIS
+                var Colunas = _Grade.Columns.OfType<DataGridViewColumn>().Where(ite => ite.Visible).ToArray();
+
+                // The default shows the current position 1-based, the column as its place among the
+                // visible ones, as the answer is read. For example, row index 4 and the first
                 // visible column show as "5, 1".
-                var comando = Interaction.InputBox("Informe a linha ou a linha e a coluna separadas por vírgula:", Util.TituloVersaoObter(), (_Grade.CurrentCell.RowIndex + 1) + ", " + (_Grade.Columns.OfType<DataGridViewColumn>().Count(ite => ite.Visible && ite.Index < _Grade.CurrentCell.ColumnIndex) + 1));
+                var comando = Interaction.InputBox("Informe a linha ou a linha e a coluna separadas por vírgula:", Util.TituloVersaoObter(), (_Grade.CurrentCell.RowIndex + 1) + ", " + (Array.IndexOf(Colunas, _Grade.CurrentCell.OwningColumn) + 1));
                 if (string.IsNullOrWhiteSpace(comando)) return;
 
                 //INICIALIZA VARIÁVEIS
@@ -216,9 +219,6 @@ namespace Atualizacao
                 // missing column falls back to the first visible column.
                 int.TryParse(parametros[0], out np_linha);
                 if (parametros.Length > 1) int.TryParse(parametros[1], out np_coluna);
-
-                //RECUPERA COLUNAS VISÍVEIS
-                var Colunas = _Grade.Columns.OfType<DataGridViewColumn>().Where(ite => ite.Visible).ToArray();
 
                 if (np_linha > 0 && np_linha <= _Grade.Rows.Count)
                 {
