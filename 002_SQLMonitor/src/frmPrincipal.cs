@@ -453,10 +453,10 @@ namespace SQLMonitor
             // The "last" counters are updated only when a merge happened, so the first read leaves
             // their earlier values on screen.
             if (ocorrenciaValidaTotal > 0)
+            {
                 this.lblOcorrenciasUlt.Tag = ocorrenciaValidaTotal;
-
-            if (ocorrenciaValidaTotal > 0)
                 this.lblAtualizacoesUlt.Tag = atualizacaoValidaTotal;
+            }
 
             this.statusAtualizar();
         }
