@@ -68,7 +68,7 @@ namespace Atualizacao
                 using (var graphics = Graphics.FromImage(bitmap))
                 {
                     graphics.CopyFromScreen(x, y, 0, 0, bitmap.Size, CopyPixelOperation.SourceCopy);
-                    if (cursor) TelaCapturaraMouseCursorAdic(graphics);
+                    if (cursor) TelaCapturaMouseCursorAdic(graphics);
                     // The Graphics is disposed on return, while the bitmap belongs to the caller.
                     return bitmap;
                 }
@@ -81,7 +81,7 @@ namespace Atualizacao
             }
         }
 
-        private static void TelaCapturaraMouseCursorAdic(Graphics g)
+        private static void TelaCapturaMouseCursorAdic(Graphics g)
         {
             User32.CURSORINFO pci;
             // GetCursorInfo requires cbSize to hold the structure size before the call.
@@ -107,15 +107,14 @@ namespace Atualizacao
                         g.ReleaseHdc();
                         // pci.hCursor is the shared system cursor, not owned here, so only the
                         // copy and its bitmaps are released.
-                        bool ret = false;
                         if (hicon != IntPtr.Zero)
-                            ret = User32.DestroyIcon(hicon);
+                            User32.DestroyIcon(hicon);
 
                         if (iconInfo.hbmColor != IntPtr.Zero)
-                            ret = User32.DeleteObject(iconInfo.hbmColor);
+                            User32.DeleteObject(iconInfo.hbmColor);
 
                         if (iconInfo.hbmMask != IntPtr.Zero)
-                            ret = User32.DeleteObject(iconInfo.hbmMask);
+                            User32.DeleteObject(iconInfo.hbmMask);
                     }
                 }
             }
@@ -308,7 +307,7 @@ namespace Atualizacao
                     Largura = LarguraMaxima;
                     // The width fills the box here. For a 100x200 box and a 400x200 image: Altura
                     // = ceil(100 / 2) = 50, and when forced Posy = ceil((200 - 50) / 2) = 75.
-                    Altura = (int)Math.Ceiling(LarguraMaxima / (double)propImage);
+                    Altura = (int)Math.Ceiling(LarguraMaxima / propImage);
                     Posx = 0;
                     Posy = ProporcaoForcar ? (int)Math.Ceiling((AlturaMaxima - (double)Altura) / 2) : 0;
                 }
@@ -379,10 +378,9 @@ namespace Atualizacao
         {
             MemoryStream ms = new MemoryStream();
             Imagem.Save(ms, System.Drawing.Imaging.ImageFormat.Png);
-            string base64ImagePazrastaSomenteCodigo = Convert.ToBase64String(ms.ToArray());
+            string base64SomenteCodigo = Convert.ToBase64String(ms.ToArray());
             // The result is a complete data URI rather than bare base64.
-            string resultSaida = "data:image/png;base64," + base64ImagePazrastaSomenteCodigo;
-            return resultSaida;
+            return "data:image/png;base64," + base64SomenteCodigo;
         }
 
     }
