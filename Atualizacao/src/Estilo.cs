@@ -90,9 +90,9 @@ namespace Atualizacao
         /// and Padding(3), the rectangle is (3, 3, 94, 14). Reading Handle creates the window
         /// handle if none exists yet.
         /// </summary>
-        private static void caixaTextoMargemDefinir(TextBox Caixa, Padding Magem)
+        private static void caixaTextoMargemDefinir(TextBox Caixa, Padding Margem)
         {
-            var area = new Rectangle(Magem.Left, Magem.Top, Caixa.ClientSize.Width - Magem.Left - Magem.Right, Caixa.ClientSize.Height - Magem.Top - Magem.Bottom);
+            var area = new Rectangle(Margem.Left, Margem.Top, Caixa.ClientSize.Width - Margem.Left - Margem.Right, Caixa.ClientSize.Height - Margem.Top - Margem.Bottom);
             var rect = new RetanguloObjeto(area);
             SendMessageRefRect(Caixa.Handle, EM_SETRECT, 0, ref rect);
         }
@@ -104,10 +104,10 @@ namespace Atualizacao
         /// </summary>
         private static void bordaDesenhar(Graphics Grafico, Control Caixa, Color Cor, int Variacao = 1)
         {
-            using (var porta = new Pen(Cor))
+            using (var caneta = new Pen(Cor))
             {
                 var area = new Rectangle(Caixa.Location.X - Variacao, Caixa.Location.Y - Variacao, Caixa.Width + Variacao, Caixa.Height + Variacao);
-                Grafico.DrawRectangle(porta, area);
+                Grafico.DrawRectangle(caneta, area);
             }
         }
 
