@@ -61,7 +61,7 @@ namespace SQLMonitor
 
             // Nova asks for a throwaway connection; otherwise the first opened connection is
             // cached and reused for every later call.
-            if (this._ConexaoUltima == null | Nova)
+            if (this._ConexaoUltima == null || Nova)
             {
                 string ConexaoTexto = this.ConexaoTexto;
 

@@ -40,7 +40,7 @@ namespace SQLMonitor
                 "*.dll"
             };
 
-            var Atalhos = new List<Atualizacao.Instalacao.Atalho>()
+            var Atalhos = new List<Instalacao.Atalho>()
             {
                 new Instalacao.Atalho()
             };
