@@ -73,13 +73,13 @@ namespace SQLMonitor
             this._Monitor.Banco = this.cboBanco.Text;
             this._Monitor.Host = this.cboHost.Text;
 
-            int hostProcsessoId;
+            int hostProcessoId;
 
             // An empty or non-numeric entry leaves 0, and the same holds for the minimum time and
             // session id below.
-            int.TryParse(this.cboHostProcessoId.Text, out hostProcsessoId);
+            int.TryParse(this.cboHostProcessoId.Text, out hostProcessoId);
 
-            this._Monitor.HostProcessoId = hostProcsessoId;
+            this._Monitor.HostProcessoId = hostProcessoId;
             this._Monitor.Programa = this.cboPrograma.Text;
             this._Monitor.IP = this.cboIP.Text;
 
@@ -89,11 +89,11 @@ namespace SQLMonitor
 
             this._Monitor.TempoMinimo = tempoMinimo;
 
-            int execucaoId;
+            int sessaoId;
 
-            int.TryParse(this.cboSessaoId.Text, out execucaoId);
+            int.TryParse(this.cboSessaoId.Text, out sessaoId);
 
-            this._Monitor.SessaoId = execucaoId;
+            this._Monitor.SessaoId = sessaoId;
 
             this.btnMonitorar.Text = "Cancelar";
             this.tmrMonitor.Enabled = true;
@@ -168,7 +168,7 @@ namespace SQLMonitor
                     // belong to the bound table after monitoring was cancelled or restarted.
                     try
                     {
-                        gradeLinha["sql_text"] = (string)e2.UserState;
+                        gradeLinha["sql_text"] = e2.UserState;
                     }
                     catch
                     {
@@ -195,7 +195,7 @@ namespace SQLMonitor
                 {
                     try
                     {
-                        gradeLinha["plan_parameters"] = (string)e2.UserState;
+                        gradeLinha["plan_parameters"] = e2.UserState;
                     }
                     catch
                     {
@@ -747,14 +747,13 @@ namespace SQLMonitor
                     // row's last known times.
                     if (cor == lblExecutadoBackColor)
                     {
-                        DataRow tabelaLinha = ((DataRowView)this.grdMonitor.Rows[Linha].DataBoundItem).Row;
-                        string stmtStartEndOffsetHist = (string)tabelaLinha["statement_start_end_offset_history"];
-                        string execucao = $"{this.valorObter<int>(tabelaLinha["statement_end_offset"])};" +   // Não utiliza o campo "statement_start_offset" porque ele também vem omitcado erroneamente na rotina do SQL Server que obtém o texto da transação.
-                                          $"{this.valorObter<int>(tabelaLinha["statement_end_offset"])};" +
-                                          $"{this.valorObter<int>(tabelaLinha["total_elapsed_time"])};" +
-                                          $"{this.valorObter<int>(tabelaLinha["client_elapsed_time"])} {Environment.NewLine}";
+                        string stmtStartEndOffsetHist = (string)gridLinha["statement_start_end_offset_history"];
+                        string execucao = $"{this.valorObter<int>(gridLinha["statement_end_offset"])};" +   // Não utiliza o campo "statement_start_offset" porque ele também vem omitcado erroneamente na rotina do SQL Server que obtém o texto da transação.
+                                          $"{this.valorObter<int>(gridLinha["statement_end_offset"])};" +
+                                          $"{this.valorObter<int>(gridLinha["total_elapsed_time"])};" +
+                                          $"{this.valorObter<int>(gridLinha["client_elapsed_time"])} {Environment.NewLine}";
 
-                        tabelaLinha["statement_start_end_offset_history"] = stmtStartEndOffsetHist + execucao;
+                        gridLinha["statement_start_end_offset_history"] = stmtStartEndOffsetHist + execucao;
 
                         if (this.SQLComandoVisivel &&
                             this.grdMonitor.CurrentCell != null &&
