@@ -23,12 +23,12 @@ namespace SQLMonitor
             this.lblOcorrencias = new System.Windows.Forms.ToolStripStatusLabel();
             this.lblOcorrenciasUlt = new System.Windows.Forms.ToolStripStatusLabel();
             this.lblAtualizacoesUlt = new System.Windows.Forms.ToolStripStatusLabel();
-            this.toolStripStatusLabel6 = new System.Windows.Forms.ToolStripStatusLabel();
-            this.toolStripStatusLabel2 = new System.Windows.Forms.ToolStripStatusLabel();
+            this.lblEspaco = new System.Windows.Forms.ToolStripStatusLabel();
+            this.lblLegenda = new System.Windows.Forms.ToolStripStatusLabel();
             this.lblExecucao = new System.Windows.Forms.ToolStripStatusLabel();
-            this.toolStripStatusLabel3 = new System.Windows.Forms.ToolStripStatusLabel();
+            this.lblExecucaoLegenda = new System.Windows.Forms.ToolStripStatusLabel();
             this.lblExecutado = new System.Windows.Forms.ToolStripStatusLabel();
-            this.toolStripStatusLabel5 = new System.Windows.Forms.ToolStripStatusLabel();
+            this.lblExecutadoLegenda = new System.Windows.Forms.ToolStripStatusLabel();
             this.lblExecutado1 = new System.Windows.Forms.ToolStripStatusLabel();
             this.pnlMonitoramento = new System.Windows.Forms.FlowLayoutPanel();
             this.pnlTipo = new System.Windows.Forms.Panel();
@@ -46,7 +46,7 @@ namespace SQLMonitor
             this.pnlHostId = new System.Windows.Forms.Panel();
             this.cboHostProcessoId = new System.Windows.Forms.ComboBox();
             this.lblHostProcessoId = new System.Windows.Forms.Label();
-            this.panel1 = new System.Windows.Forms.Panel();
+            this.pnlSessaoId = new System.Windows.Forms.Panel();
             this.cboSessaoId = new System.Windows.Forms.ComboBox();
             this.lblSessaoId = new System.Windows.Forms.Label();
             this.pnlTempoMinimo = new System.Windows.Forms.Panel();
@@ -83,7 +83,7 @@ namespace SQLMonitor
             this.pnlHost.SuspendLayout();
             this.pnlPrograma.SuspendLayout();
             this.pnlHostId.SuspendLayout();
-            this.panel1.SuspendLayout();
+            this.pnlSessaoId.SuspendLayout();
             this.pnlTempoMinimo.SuspendLayout();
             this.pnlIP.SuspendLayout();
             ((System.ComponentModel.ISupportInitialize)(this.splMonitoramento)).BeginInit();
@@ -111,12 +111,12 @@ namespace SQLMonitor
             this.lblOcorrencias,
             this.lblOcorrenciasUlt,
             this.lblAtualizacoesUlt,
-            this.toolStripStatusLabel6,
-            this.toolStripStatusLabel2,
+            this.lblEspaco,
+            this.lblLegenda,
             this.lblExecucao,
-            this.toolStripStatusLabel3,
+            this.lblExecucaoLegenda,
             this.lblExecutado,
-            this.toolStripStatusLabel5,
+            this.lblExecutadoLegenda,
             this.lblExecutado1});
             this.stsMonitor.Location = new System.Drawing.Point(0, 671);
             this.stsMonitor.Name = "stsMonitor";
@@ -149,18 +149,18 @@ namespace SQLMonitor
             this.lblAtualizacoesUlt.Size = new System.Drawing.Size(182, 24);
             this.lblAtualizacoesUlt.Text = "Últ. atualizações válidas: 0";
             // 
-            // toolStripStatusLabel6
+            // lblEspaco
             // 
-            this.toolStripStatusLabel6.Name = "toolStripStatusLabel6";
-            this.toolStripStatusLabel6.Size = new System.Drawing.Size(56, 24);
-            this.toolStripStatusLabel6.Spring = true;
-            this.toolStripStatusLabel6.Text = "   ";
+            this.lblEspaco.Name = "lblEspaco";
+            this.lblEspaco.Size = new System.Drawing.Size(56, 24);
+            this.lblEspaco.Spring = true;
+            this.lblEspaco.Text = "   ";
             // 
-            // toolStripStatusLabel2
+            // lblLegenda
             // 
-            this.toolStripStatusLabel2.Name = "toolStripStatusLabel2";
-            this.toolStripStatusLabel2.Size = new System.Drawing.Size(81, 24);
-            this.toolStripStatusLabel2.Text = "   Legenda:";
+            this.lblLegenda.Name = "lblLegenda";
+            this.lblLegenda.Size = new System.Drawing.Size(81, 24);
+            this.lblLegenda.Text = "   Legenda:";
             // 
             // lblExecucao
             // 
@@ -171,11 +171,11 @@ namespace SQLMonitor
             this.lblExecucao.Size = new System.Drawing.Size(29, 24);
             this.lblExecucao.Text = "    ";
             // 
-            // toolStripStatusLabel3
+            // lblExecucaoLegenda
             // 
-            this.toolStripStatusLabel3.Name = "toolStripStatusLabel3";
-            this.toolStripStatusLabel3.Size = new System.Drawing.Size(71, 24);
-            this.toolStripStatusLabel3.Text = "Execução";
+            this.lblExecucaoLegenda.Name = "lblExecucaoLegenda";
+            this.lblExecucaoLegenda.Size = new System.Drawing.Size(71, 24);
+            this.lblExecucaoLegenda.Text = "Execução";
             // 
             // lblExecutado
             // 
@@ -186,11 +186,11 @@ namespace SQLMonitor
             this.lblExecutado.Size = new System.Drawing.Size(29, 24);
             this.lblExecutado.Text = "    ";
             // 
-            // toolStripStatusLabel5
+            // lblExecutadoLegenda
             // 
-            this.toolStripStatusLabel5.Name = "toolStripStatusLabel5";
-            this.toolStripStatusLabel5.Size = new System.Drawing.Size(78, 24);
-            this.toolStripStatusLabel5.Text = "Executado";
+            this.lblExecutadoLegenda.Name = "lblExecutadoLegenda";
+            this.lblExecutadoLegenda.Size = new System.Drawing.Size(78, 24);
+            this.lblExecutadoLegenda.Text = "Executado";
             // 
             // lblExecutado1
             // 
@@ -212,7 +212,7 @@ namespace SQLMonitor
             this.pnlMonitoramento.Controls.Add(this.pnlHost);
             this.pnlMonitoramento.Controls.Add(this.pnlPrograma);
             this.pnlMonitoramento.Controls.Add(this.pnlHostId);
-            this.pnlMonitoramento.Controls.Add(this.panel1);
+            this.pnlMonitoramento.Controls.Add(this.pnlSessaoId);
             this.pnlMonitoramento.Controls.Add(this.pnlTempoMinimo);
             this.pnlMonitoramento.Controls.Add(this.pnlIP);
             this.pnlMonitoramento.Enabled = false;
@@ -372,15 +372,15 @@ namespace SQLMonitor
             this.lblHostProcessoId.TabIndex = 0;
             this.lblHostProcessoId.Text = "Id processo host";
             // 
-            // panel1
+            // pnlSessaoId
             // 
-            this.panel1.Controls.Add(this.cboSessaoId);
-            this.panel1.Controls.Add(this.lblSessaoId);
-            this.panel1.Location = new System.Drawing.Point(510, 33);
-            this.panel1.Margin = new System.Windows.Forms.Padding(0, 0, 5, 5);
-            this.panel1.Name = "panel1";
-            this.panel1.Size = new System.Drawing.Size(250, 28);
-            this.panel1.TabIndex = 5;
+            this.pnlSessaoId.Controls.Add(this.cboSessaoId);
+            this.pnlSessaoId.Controls.Add(this.lblSessaoId);
+            this.pnlSessaoId.Location = new System.Drawing.Point(510, 33);
+            this.pnlSessaoId.Margin = new System.Windows.Forms.Padding(0, 0, 5, 5);
+            this.pnlSessaoId.Name = "pnlSessaoId";
+            this.pnlSessaoId.Size = new System.Drawing.Size(250, 28);
+            this.pnlSessaoId.TabIndex = 5;
             // 
             // cboSessaoId
             // 
@@ -778,8 +778,8 @@ namespace SQLMonitor
             this.pnlPrograma.PerformLayout();
             this.pnlHostId.ResumeLayout(false);
             this.pnlHostId.PerformLayout();
-            this.panel1.ResumeLayout(false);
-            this.panel1.PerformLayout();
+            this.pnlSessaoId.ResumeLayout(false);
+            this.pnlSessaoId.PerformLayout();
             this.pnlTempoMinimo.ResumeLayout(false);
             this.pnlTempoMinimo.PerformLayout();
             this.pnlIP.ResumeLayout(false);
@@ -830,17 +830,17 @@ namespace SQLMonitor
         private System.Windows.Forms.SplitContainer splMonitoramento;
         private System.Windows.Forms.Label lblResultados;
         private System.Windows.Forms.DataGridView grdMonitor;
-        private System.Windows.Forms.Panel panel1;
+        private System.Windows.Forms.Panel pnlSessaoId;
         private System.Windows.Forms.ComboBox cboSessaoId;
         private System.Windows.Forms.Label lblSessaoId;
         private System.Windows.Forms.CheckBox chkVisivelSempre;
         private System.Windows.Forms.Timer tmrSituacao;
         private System.Windows.Forms.ToolStripStatusLabel lblExecucao;
-        private System.Windows.Forms.ToolStripStatusLabel toolStripStatusLabel3;
+        private System.Windows.Forms.ToolStripStatusLabel lblExecucaoLegenda;
         private System.Windows.Forms.ToolStripStatusLabel lblExecutado;
-        private System.Windows.Forms.ToolStripStatusLabel toolStripStatusLabel5;
-        private System.Windows.Forms.ToolStripStatusLabel toolStripStatusLabel2;
-        private System.Windows.Forms.ToolStripStatusLabel toolStripStatusLabel6;
+        private System.Windows.Forms.ToolStripStatusLabel lblExecutadoLegenda;
+        private System.Windows.Forms.ToolStripStatusLabel lblLegenda;
+        private System.Windows.Forms.ToolStripStatusLabel lblEspaco;
         private System.Windows.Forms.Panel pnlTempoMinimo;
         private System.Windows.Forms.ComboBox cboTempoMinimo;
         private System.Windows.Forms.Label lblTempoMinimo;
